@@ -131,11 +131,11 @@ public sealed class AudioManager : MonoBehaviour
 
     private AudioClip AudioClipGet(bool isPlane, int index)
     {
-        // Plane hits use the Bullet clip folder (index 1) and bullet hits the Plane folder (index
-        // 0), as loaded in DataManager.Awake; an empty folder makes Random.Range return 0 and the
+        // Plane hits use the Plane clip folder (index 0) and bullet hits the Bullet folder (index
+        // 1), as loaded in DataManager.Awake; an empty folder makes Random.Range return 0 and the
         // index throws.
-        return isPlane ? DataManager.Instance._potAudioClipArray[1][index][Random.Range(0, DataManager.Instance._potAudioClipArray[1][index].Length)]
-                       : DataManager.Instance._potAudioClipArray[0][index][Random.Range(0, DataManager.Instance._potAudioClipArray[0][index].Length)];
+        return isPlane ? DataManager.Instance._potAudioClipArray[0][index][Random.Range(0, DataManager.Instance._potAudioClipArray[0][index].Length)]
+                       : DataManager.Instance._potAudioClipArray[1][index][Random.Range(0, DataManager.Instance._potAudioClipArray[1][index].Length)];
     }
 
     private bool AudioSwitch()

@@ -122,8 +122,8 @@ public sealed class DataManager : MonoBehaviour
         // 连续按下 ESC 键 2 秒，可还原游戏进度
         if (Input.GetKey(KeyCode.Escape))
         {
-            // Counts frames with Escape held, about 2 seconds at 60 fps; the counter never resets,
-            // so separate presses accumulate, and it fires only on reaching exactly 120.
+            // Counts frames with Escape held, about 2 seconds at 60 fps; the counter starts again
+            // when the key is released, and it fires only on reaching exactly 120.
             if (120 == j++)
             {
                 PlayerPrefs.SetInt(GUIDE, 0);
@@ -140,6 +140,7 @@ public sealed class DataManager : MonoBehaviour
                 Application.Quit();
             }    
         }
+        else j = 0;
     }
 
     public void BestScoreSave(int score)

@@ -551,15 +551,14 @@ public sealed class UIManager : MonoBehaviour
         _catapultP = _root.Find ( "Catapult0" );
 
         // A screen with either side exactly 2240 keeps the initial field of view, camera height
-        // and panel offsets, and skips the catapult reposition; _catapultP is still looked up
-        // first because it is assigned before this check.
-        if ( Screen.height == 2240 || Screen.width == 2240 ) return;
+        // and panel offsets, and skips the catapult reposition, but still gets its _cameraSpeed.
+        if ( Screen.height == 2240 || Screen.width == 2240 ) { }
 
         // Height over width above 1.8 takes the tall layout (set 0). Between 1.7 and 1.8 nothing
         // here changes, so the initial arrays and camera height stay in force. For example,
         // 1080x2340 gives about 2.17 and takes set 0; 1080x1920 gives about 1.78 and takes neither
         // branch.
-        if       ( 1.8f < Screen.height * 1f / Screen.width )
+        else if  ( 1.8f < Screen.height * 1f / Screen.width )
         {
             Camera.main.fieldOfView     = CAMERA_FOV        [ 0 ];
             _cameraY                    = DEFAULT_CAMERA_Y  [ 0 ];
@@ -587,8 +586,7 @@ public sealed class UIManager : MonoBehaviour
 
         // Frames the camera descent takes: the gap from the start height to CAMERA_TARGET_Y split
         // over CAMERA_MOVE_FPS steps. With the tall layout, (23.8 - 3.3) / 90 ≈ 0.228 per frame.
-        // It is computed after any early return is skipped, so a 2240 screen keeps the initial
-        // _cameraY of 26.8, giving (26.8 - 3.3) / 90 ≈ 0.261.
+        // A 2240 screen keeps the initial _cameraY of 26.8, giving (26.8 - 3.3) / 90 ≈ 0.261.
         _cameraSpeed            =       ( _cameraY - CAMERA_TARGET_Y ) / CAMERA_MOVE_FPS;
     }
 
