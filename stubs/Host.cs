@@ -75,7 +75,8 @@ namespace UnityEngine
             _routines.RemoveAll(r => r.stopped || !Alive(r.owner));
             foreach (var call in _calls.ToArray())
                 if (call.time <= _now + 1e-6 && _calls.Remove(call) && Alive(call.owner)) call.owner.Call(call.name);
-            foreach (var doomed in _doomed) Kill(doomed);
+            // As in Unity, a destroyed object also leaves the hierarchy.
+            foreach (var doomed in _doomed) { Kill(doomed); (doomed as GameObject)?.transform.SetParent(null); }
             _doomed.Clear();
             _behaviours.RemoveAll(b => !Alive(b));
             Input._up.Clear();
