@@ -20,7 +20,7 @@ public sealed class UIManager : MonoBehaviour
 
     private const string            START              = "StarT",
                                     OVER               = "Over",
-                                    STAGE_CREAR        = "StageClear",
+                                    STAGE_CREAR        = "Creat",
                                     EXTRA              = "Extra";
 
     private readonly Vector3        _hide              = new Vector3 ( -500, 0 ),
@@ -195,7 +195,7 @@ public sealed class UIManager : MonoBehaviour
         // Stopping every coroutine also ends FPS, so it must be restarted right after this line or
         // the counter freezes.
         StopAllCoroutines();
-        CancelInvoke( STAGE_CREAR );
+        GM.Instance.CancelInvoke( STAGE_CREAR );
         StartCoroutine( FPS () );                               //  计算显示帧率
         _stageClearText.localScale = _fail.localScale = Vector3.zero;
         _buttonArray[0].gameObject.SetActive( true );
@@ -361,8 +361,8 @@ public sealed class UIManager : MonoBehaviour
 
         _tempP                    = Camera.main.transform.position;
         // The loop stops once another full step would go past the target height, and the line
-        // after it snaps exactly to CAMERA_TARGET_Y. If _cameraSpeed is 0 or the camera already
-        // starts below the target, the loop body never runs.
+        // after it snaps exactly to CAMERA_TARGET_Y. If the camera already starts below the target,
+        // the loop body never runs; a _cameraSpeed of 0 would never end it.
         while ( CAMERA_TARGET_Y + _cameraSpeed < _tempP.y )
         {
             _tempP.y             -= _cameraSpeed;

@@ -230,6 +230,13 @@ public sealed class Jobs : Play
         Assert.True(null == GM.Instance._potCount);
         Assert.True(GM.Instance._player._isReloading);
         Assert.Equal(26.8, Camera.main.transform.position.y, 3);
+
+        // A pause right after a clear builds no next stage behind the title.
+        NewGame().Tap(540, 500);
+        Game.Knock(4);
+        Game.Click(15);
+        Game.Wait(150);
+        Assert.True(null == GM.Instance._potCount);
     }
 
     [Fact]
