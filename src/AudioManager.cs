@@ -56,7 +56,7 @@ public sealed class AudioManager : MonoBehaviour
         _shoot = _root.Find("Player").GetComponent<AudioSource>();
     }
 
-    public void Titel()
+    public void Title()
     {
         StartCoroutine(TITLE_CHANGE);
     }
@@ -75,7 +75,7 @@ public sealed class AudioManager : MonoBehaviour
         }
         if (_title.volume == 0) _title.Stop();
         _volume = -_volume;
-        // Calling Titel again before this finishes runs two fades at once and flips the direction
+        // Calling Title again before this finishes runs two fades at once and flips the direction
         // twice.
         StopCoroutine(TITLE_CHANGE);
     }

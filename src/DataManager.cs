@@ -262,16 +262,16 @@ public sealed class DataManager : MonoBehaviour
     /// Updates the in-memory copy and the saved value together, so _inf always matches what is
     /// stored.
     /// </summary>
-    public void DateSave(int bulletCount, int scoreCount, int stageIndex)
+    public void DataSave(int bulletCount, int scoreCount, int stageIndex)
     {
         PlayerPrefs.SetInt(BULLET_COUNT, _inf[0] = bulletCount);
         PlayerPrefs.SetInt(SCORE_COUNT, _inf[1] = scoreCount);
         PlayerPrefs.SetInt(STAGE_COUNT, _inf[2] = stageIndex);
     }
 
-    public void DateClear()
+    public void DataClear()
     {
-        DateSave(DEFAULT_INF[0], DEFAULT_INF[1], DEFAULT_INF[2]);
+        DataSave(DEFAULT_INF[0], DEFAULT_INF[1], DEFAULT_INF[2]);
     }
 
 }

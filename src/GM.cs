@@ -109,7 +109,7 @@ public sealed class GM : MonoBehaviour
             if (0 < _stageIndex && 0 == _stageIndex % 5 && 45 > _stageIndex)
             {
                 // Saves the increased count before adding it in memory, so both stay equal.
-                DataManager.Instance.DateSave(_bulletCount + _addBullet, _scoreCount, _stageIndex);
+                DataManager.Instance.DataSave(_bulletCount + _addBullet, _scoreCount, _stageIndex);
                 _bulletCount += _addBullet;
                 UIManager.Instance.BulletAdd(_addBullet);
                 _addBullet += 2;
@@ -122,7 +122,7 @@ public sealed class GM : MonoBehaviour
         }
         else
         {
-            DataManager.Instance.DateClear();
+            DataManager.Instance.DataClear();
             Over();
         }
     }

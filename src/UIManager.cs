@@ -20,12 +20,12 @@ public sealed class UIManager : MonoBehaviour
 
     private const string            START              = "StarT",
                                     OVER               = "Over",
-                                    STAGE_CREAR        = "Creat",
+                                    CREAT              = "Creat",
                                     EXTRA              = "Extra";
 
     private readonly Vector3        _hide              = new Vector3 ( -500, 0 ),
-                                    _catapuleP0        = new Vector3 ( 0, 2.73f,  -14.10f ),
-                                    _catapuleP1        = new Vector3 ( 0, 2.94f,  -14.04f );
+                                    _catapultP0        = new Vector3 ( 0, 2.73f,  -14.10f ),
+                                    _catapultP1        = new Vector3 ( 0, 2.94f,  -14.04f );
 
     private const float             CAMERA_TARGET_Y    = 3.3f;
 
@@ -53,9 +53,9 @@ public sealed class UIManager : MonoBehaviour
 
     private Transform               _transform, _cameraT, _stageClearText, _fail, _select, _catapultP;
 
-    private Text                    _fpsCount, _potCount, _scoreCount, _satageCount, _bulletCount, _bestScoreCount, _extra;
+    private Text                    _fpsCount, _potCount, _scoreCount, _stageCount, _bulletCount, _bestScoreCount, _extra;
 
-    private List<UIScore>           _uiSoreList0       = new List<UIScore> (),     _uiSoreList1 = new List<UIScore>();
+    private List<UIScore>           _uiScoreList0      = new List<UIScore> (),     _uiScoreList1 = new List<UIScore>();
 
     private Vector3                 _tempP, _tempS,     _defaultCameraPosition;
 
@@ -152,11 +152,11 @@ public sealed class UIManager : MonoBehaviour
         _bgSprite                                           = _root.Find ( "BG"                         ).GetComponent <SpriteRenderer> ();
         _planeSprite                                        = _root.Find ( "PlaneMain"                  ).GetComponent <SpriteRenderer> ();
         _select                                             = _root.Find ( "Canvas/Select"              );
-        _satageCount                                        = _root.Find ( "Canvas/Stage/StageCount"    ).GetComponent <Text>       ();
+        _stageCount                                         = _root.Find ( "Canvas/Stage/StageCount"    ).GetComponent <Text>       ();
         _bulletCount                                        = _root.Find ( "Canvas/Bullet/BulletCount"  ).GetComponent <Text>       ();
         _bestScoreCount                                     = _root.Find ( "Canvas/Button1/BestScoreCount").GetComponent <Text>     ();
              
-        _root.Find ( "Canvas/Text"                          ).GetComponentsInChildren <UIScore>  ( _uiSoreList0 );
+        _root.Find ( "Canvas/Text"                          ).GetComponentsInChildren <UIScore>  ( _uiScoreList0 );
 
         _bulletAdd                                          = _root.Find ( "Canvas/BulletAdd"           ).GetComponent <UIBulletAdd>    ();
 
@@ -189,13 +189,13 @@ public sealed class UIManager : MonoBehaviour
             _buttonArray[17].transform.Find( "Text" ).GetComponent<Text> ().color = Color.white;
         }
 
-        AudioManager.Instance.Titel ();
+        AudioManager.Instance.Title ();
 
         GM.Instance._player._isReloading = true;                //  确保在弹药用尽之后直接重开不充弹
         // Stopping every coroutine also ends FPS, so it must be restarted right after this line or
         // the counter freezes.
         StopAllCoroutines();
-        GM.Instance.CancelInvoke( STAGE_CREAR );
+        GM.Instance.CancelInvoke( CREAT );
         StartCoroutine( FPS () );                               //  计算显示帧率
         _stageClearText.localScale = _fail.localScale = Vector3.zero;
         _buttonArray[0].gameObject.SetActive( true );
@@ -249,9 +249,9 @@ public sealed class UIManager : MonoBehaviour
         // A score popup is taken from the end of the idle list and moved to the in-flight list.
         // The idle list must not be empty here; UIScoreCollection returns each popup to it once it
         // arrives.
-        _uiSoreList0    [ _uiSoreList0.Count - 1]. Move               ( _scoreCount.transform.localPosition, addScore );
-        _uiSoreList1.   Add                       ( _uiSoreList0    [ _uiSoreList0.Count - 1 ] );
-        _uiSoreList0.   Remove                    ( _uiSoreList0    [ _uiSoreList0.Count - 1 ] );
+        _uiScoreList0    [ _uiScoreList0.Count - 1]. Move               ( _scoreCount.transform.localPosition, addScore );
+        _uiScoreList1.   Add                       ( _uiScoreList0    [ _uiScoreList0.Count - 1 ] );
+        _uiScoreList0.   Remove                    ( _uiScoreList0    [ _uiScoreList0.Count - 1 ] );
     }
 
 
@@ -260,15 +260,15 @@ public sealed class UIManager : MonoBehaviour
     {
         _scoreCount.text        = GM.Instance._scoreCount.ToString ();
 
-        _uiSoreList0            . Add ( uiScore );
-        _uiSoreList1            . Remove ( uiScore );
+        _uiScoreList0            . Add ( uiScore );
+        _uiScoreList1            . Remove ( uiScore );
     }
 
 
 
     public void StageUpdate ()                              //  更新关卡显示
     {
-        _satageCount.text       = ( GM.Instance._stageIndex + 1 ) . ToString ();
+        _stageCount.text       = ( GM.Instance._stageIndex + 1 ) . ToString ();
     }
 
 
@@ -300,9 +300,9 @@ public sealed class UIManager : MonoBehaviour
 
         // Tapping the background closes whichever list is open.
         _buttonArray[ 0].           _method = () => {if ( _button6State ) Button6 (); if ( _button14State ) Button14 (); };
-        // DateClear runs before the start sequence, so StarT reads the cleared _inf values for
+        // DataClear runs before the start sequence, so StarT reads the cleared _inf values for
         // ammo, score and stage.
-        _buttonArray[ 1].           _method = () => { StopCoroutine ( START ); DataManager.Instance.DateClear (); GA (); StartCoroutine ( START ); };
+        _buttonArray[ 1].           _method = () => { StopCoroutine ( START ); DataManager.Instance.DataClear (); GA (); StartCoroutine ( START ); };
         _buttonArray[ 2].           _method = Button2;   
         _buttonArray[ 3].           _method = () => { SelectSkin ( 0 ); }; 
         _buttonArray[ 4].           _method = () => { SelectSkin ( 1 ); };
@@ -342,7 +342,7 @@ public sealed class UIManager : MonoBehaviour
         _dic.                   Clear   (                   );
         _dic.                   Add     (                   "bulletType", DataManager.Instance._bulletType.ToString()   );
         Umeng. Analytics.       Event   ( "1", _dic         );
-        AudioManager.Instance.  Titel   (                   );
+        AudioManager.Instance.  Title   (                   );
     }
 
 
@@ -568,7 +568,7 @@ public sealed class UIManager : MonoBehaviour
             _moveTarget  [ 0    ]       = _moveTargetOffset [ 0 ][ 0 ];
             _moveTarget  [ 1    ]       = _moveTargetOffset [ 0 ][ 1 ];
             _moveTarget  [ 20   ]       = _moveTargetOffset [ 0 ][ 2 ];
-            _catapultP.localPosition    = _catapuleP0;
+            _catapultP.localPosition    = _catapultP0;
         }
         else if  ( 1.7f > Screen.height * 1f / Screen.width )
         {
@@ -581,7 +581,7 @@ public sealed class UIManager : MonoBehaviour
             _moveTarget  [ 1    ]       = _moveTargetOffset [ 1 ][ 1 ];
             _moveTarget  [ 20   ]       = _moveTargetOffset [ 1 ][ 2 ];
             _moveTarget  [ 19   ]       = 410;
-            _catapultP.localPosition    = _catapuleP1;
+            _catapultP.localPosition    = _catapultP1;
         }
 
         // Frames the camera descent takes: the gap from the start height to CAMERA_TARGET_Y split
