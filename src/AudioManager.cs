@@ -113,17 +113,17 @@ public sealed class AudioManager : MonoBehaviour
     /// The first letter of the source name picks the material: C, G, M, P, W map to indices 0 to 4.
     /// Any other letter keeps the previous clip but still plays.
     /// </summary>
-    public void PotAudioPlay(AudioSource audioSource, bool _isPlane)
+    public void PotAudioPlay(AudioSource audioSource, bool isPlane)
     {
         if (AudioSwitch())
         {
             switch (audioSource.name[0])
             {
-                case C: audioSource.clip = AudioClipGet(_isPlane, 0); break;
-                case G: audioSource.clip = AudioClipGet(_isPlane, 1); break;
-                case M: audioSource.clip = AudioClipGet(_isPlane, 2); break;
-                case P: audioSource.clip = AudioClipGet(_isPlane, 3); break;
-                case W: audioSource.clip = AudioClipGet(_isPlane, 4); break;
+                case C: audioSource.clip = AudioClipGet(isPlane, 0); break;
+                case G: audioSource.clip = AudioClipGet(isPlane, 1); break;
+                case M: audioSource.clip = AudioClipGet(isPlane, 2); break;
+                case P: audioSource.clip = AudioClipGet(isPlane, 3); break;
+                case W: audioSource.clip = AudioClipGet(isPlane, 4); break;
             }
             audioSource.Play();
         }

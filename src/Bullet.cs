@@ -20,7 +20,7 @@ public sealed class Bullet : MonoBehaviour
     private Rigidbody _rigidbody;
 
     private int i;
-    private char _6;
+    private char _typeDigit;
 
     public int _hitCount { get; set; }
 
@@ -30,7 +30,7 @@ public sealed class Bullet : MonoBehaviour
         _rigidbody = GetComponent<Rigidbody>();
         // Caches the seventh character of the object name once; it picks the spin axis in Rotate,
         // so names shorter than seven characters throw here.
-        _6 = name[6];
+        _typeDigit = name[6];
     }
 
     private void OnCollisionEnter(Collision collision)
@@ -71,7 +71,7 @@ public sealed class Bullet : MonoBehaviour
         {
             // Bullets whose seventh name character is 0, 1 or 4 spin about the vertical axis; all
             // others tumble about the forward axis.
-            if (_6 == _0 || _6 == _1 || _6 == _4)
+            if (_typeDigit == _0 || _typeDigit == _1 || _typeDigit == _4)
                 _transform.Rotate(Vector3.up, 15);
             else
                 _transform.Rotate(Vector3.forward, -15);

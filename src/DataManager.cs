@@ -32,7 +32,7 @@ public sealed class DataManager : MonoBehaviour
     public int[] _inf { get; set; } = new int[3];
 
     private int i;
-    private int j;
+    private int _escapeCount;
 
     public Transform _root { get; set; }
     public Sprite[] _bgArray { get; set; }
@@ -124,7 +124,7 @@ public sealed class DataManager : MonoBehaviour
         {
             // Counts frames with Escape held, about 2 seconds at 60 fps; the counter starts again
             // when the key is released, and it fires only on reaching exactly 120.
-            if (120 == j++)
+            if (120 == _escapeCount++)
             {
                 PlayerPrefs.SetInt(GUIDE, 0);
                 PlayerPrefs.SetInt(SKIN_TYPE, 0);
@@ -140,7 +140,7 @@ public sealed class DataManager : MonoBehaviour
                 Application.Quit();
             }    
         }
-        else j = 0;
+        else _escapeCount = 0;
     }
 
     public void BestScoreSave(int score)

@@ -37,7 +37,7 @@ public sealed class GM : MonoBehaviour
 
     private int _addBullet = 8;
 
-    private float i;
+    private float _onceShare;
 
     private static GM _instance;
     public static GM Instance
@@ -144,19 +144,19 @@ public sealed class GM : MonoBehaviour
     {
         // The return value is a fraction: exactly 1 earns 100, above 0.75 earns 50, above 0.5
         // earns 30, and anything else earns nothing.
-        i = _potCount.Once();
+        _onceShare = _potCount.Once();
 
-        if (1 == i)
+        if (1 == _onceShare)
         {
             UIManager.Instance.ExtraText(0);
             ScoreAdd(100);
         }
-        else if (0.75f < i)
+        else if (0.75f < _onceShare)
         {
             UIManager.Instance.ExtraText(1);
             ScoreAdd(50);
         }
-        else if (0.5f < i)
+        else if (0.5f < _onceShare)
         {
             UIManager.Instance.ExtraText(2);
             ScoreAdd(30);
