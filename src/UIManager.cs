@@ -78,11 +78,11 @@ public sealed class UIManager : MonoBehaviour
     private static UIManager        _instance;
     int                             i,    j;
 
-    public  UnityEngine.Transform   _root               { get; set; }
+    public  Transform               _root               { get; set; }
 
-    public  UnityEngine.Color       _cubeColor          { get; set; }
+    public  Color                   _cubeColor          { get; set; }
 
-    public  UnityEngine.Vector3     _bulletUIPosition   { get; set; }
+    public  Vector3                 _bulletUIPosition   { get; set; }
 
 
 
@@ -235,10 +235,9 @@ public sealed class UIManager : MonoBehaviour
 
         // All three popups scale to zero. UIStart resets only two of them, so _extra has to be
         // reset here.
-        _tempS.x = _tempS.y = _tempS.z = 0;
         _extra.transform.localScale = 
                       _stageClearText.localScale = 
-                                      _fail.localScale = _tempS;
+                                      _fail.localScale = Vector3.zero;
         UIStart ();
     }
 
@@ -329,7 +328,7 @@ public sealed class UIManager : MonoBehaviour
                                                         // The guide is marked done both in PlayerPrefs under
                                                         // "Guide" and in DataManager, so the check in
                                                         // UIStart sees it at once.
-                                                        PlayerPrefs.SetInt ( "Guide", DataManager.Instance._guide = 1 );
+                                                        PlayerPrefs.SetInt ( DataManager.GUIDE, DataManager.Instance._guide = 1 );
                                                         _buttonArray[20].gameObject.SetActive ( false );
                                                     };
     }
