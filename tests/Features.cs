@@ -5,9 +5,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of the game, played through the example's scene.
+/// One test a feature of the game, played through the example's scene.
 /// </summary>
-public sealed class Jobs : Play
+public sealed class Features : Play
 {
     [Fact]
     public void Launch_ShowsTheTitleWithTheSavedSettings()
