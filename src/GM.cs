@@ -9,7 +9,7 @@ public sealed class GM : MonoBehaviour
 {
     public Transform _root { get; set; }
 
-    const string CREAT = "Creat";
+    public const string CREAT = "Creat";
     const string OVER = "Over";
 
     private Transform _transform;

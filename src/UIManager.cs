@@ -20,7 +20,6 @@ public sealed class UIManager : MonoBehaviour
 
     private const string            START              = "StarT",
                                     OVER               = "Over",
-                                    CREAT              = "Creat",
                                     EXTRA              = "Extra";
 
     private readonly Vector3        _hide              = new Vector3 ( -500, 0 ),
@@ -195,7 +194,7 @@ public sealed class UIManager : MonoBehaviour
         // Stopping every coroutine also ends FPS, so it must be restarted right after this line or
         // the counter freezes.
         StopAllCoroutines();
-        GM.Instance.CancelInvoke( CREAT );
+        GM.Instance.CancelInvoke( GM.CREAT );
         StartCoroutine( FPS () );                               //  计算显示帧率
         _stageClearText.localScale = _fail.localScale = Vector3.zero;
         _buttonArray[0].gameObject.SetActive( true );
